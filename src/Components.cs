@@ -48,7 +48,7 @@ namespace Components
 			return next.AddDays(Math.Min(monthDay, DateTime.DaysInMonth(next.Year, next.Month)) - next.Day);
 		}
 
-		// The host's task scheduler is not here: the next run reads the date saved here.
+		// The Windows task scheduler is the host's and not here: the next run reads NextSchedule.
 		public static void ApplySchedule(SchedulerRecurrence recurrence, int frequency, DateTime next, DayOfWeek[] days)
 		{
 			UserSettings settings = UserSettings.Load() ?? new UserSettings();
